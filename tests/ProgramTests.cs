@@ -1,0 +1,51 @@
+using System.IO;
+using System.Web.Script.Serialization;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Lordetec.Tests {
+    public class ProgramTests {
+        const string Pc = "{'Win32_Processor':[{'Name':'Intel(R) Core(TM)  i5-12400F','NumberOfCores':6,'NumberOfLogicalProcessors':12}],"
+            + "'Win32_BaseBoard':[{'Manufacturer':'MSI','Product':'PRO B660M-A'}],"
+            + "'Win32_VideoController':[{'Name':'Microsoft Basic Display Adapter','AdapterRAM':0}],"
+            + "'Win32_PhysicalMemory':[{'Capacity':8589934592,'SMBIOSMemoryType':26,'Speed':3200,'ConfiguredClockSpeed':3200,'Manufacturer':'Samsung','PartNumber':'M378A1K43EB2-CWE'}],"
+            + "'MSFT_PhysicalDisk':[{'FriendlyName':'WD Blue SN570 500GB','Size':500107862016,'BusType':17,'MediaType':4}]}";
+
+        [Fact]
+        public void DumpWritesTextThenJson() {
+            string file = Path.GetTempFileName();
+            Run.Program("--dump=" + file, Run.Data(Pc)).WaitForExit();
+            string dump = File.ReadAllText(file);
+            Assert.StartsWith("[ CPU ]\nIntel(R) Core(TM) i5-12400F  (6코어 / 12스레드)\n\n[ 메인보드 ]\nMSI PRO B660M-A\n\n[ 메모리 ]  총 8GB\n8GB  DDR4  3200MHz  삼성\n\n[ 그래픽카드 ]\n확인 필요\n\n[ SSD ]\nNVMe  WD Blue SN570 500GB  500 GB\n", dump);
+            Assert.EndsWith("\n{\"cpu\":\"Intel(R) Core(TM) i5-12400F\",\"board\":\"PRO B660M-A\",\"laptop\":false,\"gpus\":[],"
+                + "\"rams\":[{\"gb\":8,\"ddr\":\"DDR4\",\"mhz\":3200,\"maker\":\"삼성\"}],"
+                + "\"disks\":[{\"model\":\"WD Blue SN570 500GB\",\"gb\":500.107862016,\"kind\":\"nvme\",\"usb\":false}]}", dump);
+        }
+
+        [Fact]
+        public void RamTestWritesItsTable() {
+            string file = Path.GetTempFileName();
+            Run.Program("--ramtest=" + file, "").WaitForExit();
+            string[] lines = File.ReadAllLines(file);
+            Assert.Equal(18, lines.Length);
+            Assert.Equal("04CD | F4-3600C16-8GVKB | WMI 2133/2133 => 16GB  DDR4  3600MHz (지금 2133MHz로 동작 중)  G.SKILL  [외산]", lines[0]);
+            Assert.Equal("Corsair | CMW32GX4M2E3200C16 | WMI 2133/3200 => 16GB  DDR4  3200MHz  커세어  [외산]", lines[4]);
+            Assert.Equal("Unknown |  | WMI 3200/3200 => 16GB  DDR4  3200MHz  제조사 확인 필요  [확인필요]", lines[15]);
+        }
+
+        [Fact]
+        public void WindowShowsTheSpecAndWarningsAndCopiesTheText() {
+            SpecInfo spec = Run.Collect(Pc);
+            using (MainForm f = new MainForm()) {
+                f.Show();
+                Assert.False(f.copy.Enabled);
+                Run.Until(() => f.copy.Enabled);
+                Assert.Equal(spec.ToText(), f.text.Text);
+                Assert.Contains("그래픽 드라이버가 없어 그래픽카드 모델을 확인하지 못했습니다.", f.notes.Text);
+                f.copy.PerformClick();
+                Assert.Equal(spec.ToText(), Clipboard.GetText());
+                Assert.Contains("복사했습니다", f.status.Text);
+            }
+        }
+    }
+}

@@ -1,4 +1,7 @@
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Web.Script.Serialization;
 using System.Windows.Forms;
 using Xunit;
@@ -45,6 +48,39 @@ namespace Lordetec.Tests {
                 f.copy.PerformClick();
                 Assert.Equal(spec.ToText(), Clipboard.GetText());
                 Assert.Contains("복사했습니다", f.status.Text);
+            }
+        }
+
+        [Fact]
+        public void SendButtonPostsThePayloadAndShowsTheAnswer() {
+            SpecInfo spec = Run.Collect(Pc);
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            Program.Api = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            HttpListener server = new HttpListener();
+            server.Prefixes.Add(Program.Api + "/");
+            server.Start();
+            string got = null;
+            server.BeginGetContext(ar => {
+                HttpListenerContext c = server.EndGetContext(ar);
+                got = c.Request.HttpMethod + " " + c.Request.Url.AbsolutePath + " " + c.Request.ContentType + "\n" + new StreamReader(c.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                byte[] answer = Encoding.UTF8.GetBytes("접수번호 7");
+                c.Response.OutputStream.Write(answer, 0, answer.Length);
+                c.Response.Close();
+            }, null);
+            using (MainForm f = new MainForm()) {
+                f.Show();
+                Run.Until(() => f.send.Enabled);
+                f.send.PerformClick();
+                Run.Until(() => f.send.Enabled);
+                Assert.Equal("접수번호 7", f.status.Text);
+                Assert.Equal("POST /api/spec application/json; charset=utf-8\n" + new JavaScriptSerializer().Serialize(spec.ToPayload()), got);
+
+                server.Close();
+                f.send.PerformClick();
+                Run.Until(() => f.send.Enabled);
+                Assert.StartsWith("사양 전송에 실패했습니다.", f.status.Text);
             }
         }
     }

@@ -23,8 +23,9 @@ namespace Lordetec {
             // asks for a photo of the window instead.
             string file = "";
             try {
-                file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "언더컴_사양체크_오류.txt");
-                File.AppendAllText(file, detail, Encoding.UTF8);
+                string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "언더컴_사양체크_오류.txt");
+                File.AppendAllText(path, detail, Encoding.UTF8);
+                file = path;
             } catch {}
             // Each step has its own empty catch so that a failure while logging or showing the
             // message never raises a second error from inside the error handler.

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -34,6 +35,19 @@ namespace Lordetec.Tests {
             Assert.Equal("04CD | F4-3600C16-8GVKB | WMI 2133/2133 => 16GB  DDR4  3600MHz (지금 2133MHz로 동작 중)  G.SKILL  [외산]", lines[0]);
             Assert.Equal("Corsair | CMW32GX4M2E3200C16 | WMI 2133/3200 => 16GB  DDR4  3200MHz  커세어  [외산]", lines[4]);
             Assert.Equal("Unknown |  | WMI 3200/3200 => 16GB  DDR4  3200MHz  제조사 확인 필요  [확인필요]", lines[15]);
+        }
+
+        [Fact]
+        public void FailedRunWritesTheLogOnTheDesktop() {
+            string desktop = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(desktop);
+            string log = Path.Combine(desktop, "언더컴_사양체크_오류.txt");
+            // The message box waits for a click, so the process is ended once the log is read.
+            using (Process p = Run.Program("--dump=" + Path.Combine(desktop, "no", "x.txt"), "", desktop)) {
+                try { Run.Until(() => File.Exists(log) && File.ReadAllText(log).Contains("DirectoryNotFoundException")); }
+                finally { if (!p.HasExited) p.Kill(); }
+            }
+            Assert.Contains("] 실행\n", File.ReadAllText(log));
         }
 
         [Fact]

@@ -1,7 +1,9 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Web.Script.Serialization;
 using System.Windows.Forms;
@@ -48,6 +50,27 @@ namespace Lordetec.Tests {
                 finally { if (!p.HasExited) p.Kill(); }
             }
             Assert.Contains("] 실행\n", File.ReadAllText(log));
+        }
+
+        [Fact]
+        public void FailWithoutADesktopAsksForAPhoto() {
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            string shown = null;
+            // Mono's message box keeps its text in msgbox_text; the box is read and closed once it opens.
+            Timer t = new Timer { Interval = 50 };
+            t.Tick += delegate {
+                foreach (Form box in Application.OpenForms)
+                    if (box.GetType().Name == "MessageBoxForm") {
+                        shown = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+                        t.Stop();
+                        box.Close();
+                        return;
+                    }
+            };
+            t.Start();
+            try { Program.Fail("화면", new Exception("x")); }
+            finally { Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", null); }
+            Assert.Contains("이 창을 사진으로 찍어 카카오톡으로", shown);
         }
 
         [Fact]

@@ -57,7 +57,7 @@ namespace Lordetec {
             string dump = Array.Find(args, a => a.StartsWith("--dump="));
             if (dump != null) {
                 SpecInfo s = SpecInfo.Collect();
-                string json = new JavaScriptSerializer().Serialize((object)s.ToPayload());
+                string json = new JavaScriptSerializer().Serialize(s.ToPayload());
                 File.WriteAllText(dump.Substring(7), s.ToText() + "\n" + json, Encoding.UTF8);
                 return;
             }
